@@ -64,8 +64,11 @@ public class BoxCollider2D : Collider2D
 
     public Bounds bounds => new Bounds { center = transform.position, extents = (Vector3)size * 0.5f };
 
-    internal override bool Contains(Vector2 point) =>
-        Math.Abs(point.x - bounds.center.x) <= bounds.extents.x && Math.Abs(point.y - bounds.center.y) <= bounds.extents.y;
+    internal override bool Contains(Vector2 point)
+    {
+        Bounds box = bounds;
+        return Math.Abs(point.x - box.center.x) <= box.extents.x && Math.Abs(point.y - box.center.y) <= box.extents.y;
+    }
 }
 
 public struct RaycastHit2D
