@@ -61,7 +61,9 @@ public static class Scenes
 
     static void BuildMenu()
     {
-        Create("Main Camera", 0, 0).AddComponent<Camera>().gameObject.tag = "MainCamera";
+        GameObject mainCamera = Create("Main Camera", 0, 0);
+        mainCamera.tag = "MainCamera";
+        mainCamera.AddComponent<Camera>().transform.position.z = -10;
         MenuSceneController menu = Create("Menu", 0, 0).AddComponent<MenuSceneController>();
         menu.SelectNewLoad = Create("SelectNewLoad", 0, 0, false);
         menu.SelectSavedLoad = Create("SelectSavedLoad", 0, 0, false);

@@ -32,16 +32,15 @@ public class MenuSceneController : MonoBehaviour
        // every step.
        if (moveToSave)
         {
-            // Vector2 drops z, so the camera's z becomes 0 once it has moved.
-            Camera.main.transform.position = Vector2.MoveTowards(Camera.main.transform.position, SaveTarget.position, 0.3f);
+            Camera.main.transform.position = Vector3.MoveTowards(Camera.main.transform.position, new Vector3(SaveTarget.position.x, SaveTarget.position.y, Camera.main.transform.position.z), 0.3f);
         }
        if(moveToStart)
         {
-            Camera.main.transform.position = Vector2.MoveTowards(Camera.main.transform.position, StartTarget.position, 0.3f);
+            Camera.main.transform.position = Vector3.MoveTowards(Camera.main.transform.position, new Vector3(StartTarget.position.x, StartTarget.position.y, Camera.main.transform.position.z), 0.3f);
         }
         if (moveToOptions)
         {
-            Camera.main.transform.position = Vector2.MoveTowards(Camera.main.transform.position, OptionsTarget.position, 0.4f);
+            Camera.main.transform.position = Vector3.MoveTowards(Camera.main.transform.position, new Vector3(OptionsTarget.position.x, OptionsTarget.position.y, Camera.main.transform.position.z), 0.4f);
         }
     }
 

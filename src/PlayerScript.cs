@@ -279,9 +279,7 @@ public class PlayerScript : MonoBehaviour{
     private void Animations()
     {
         state = getState();
-        // Compares the state hash with the Animator object's hash rather than its current state,
-        // so CrossFade runs almost every frame.
-        if (state != animator.GetHashCode())
+        if (state != animator.GetCurrentAnimatorStateInfo(0).shortNameHash)
         {
             // A fade time of 0 switches at once on layer 0.
             animator.CrossFade(state, 0, 0);
@@ -290,13 +288,11 @@ public class PlayerScript : MonoBehaviour{
     
     private int getState()
     {
-        // Vertical speeds between -0.1 and 0.1, and exactly 1, match none of the air states and
-        // fall through to idle.
         if (!grounded && rb2D.velocity.y > 1)
         {
             return jumpUp;
         }
-        else if (!grounded && rb2D.velocity.y > 0.1 && rb2D.velocity.y < 1 )
+        else if (!grounded && rb2D.velocity.y >= -0.1 && rb2D.velocity.y <= 1 )
         {
             return jumpMax;
         }

@@ -23,12 +23,14 @@ public class Camera : Component
     }
 }
 
-// Records the state it was last told to play; the host side reads it back by name.
+// Records the state it was last told to play and when that last (re)started; the host side reads
+// it back by name.
 public class Animator : Component
 {
     static readonly Dictionary<int, string> names = new();
     public float speed = 1;
     public int currentState;
+    public float stateStart;
 
     public static int StringToHash(string name)
     {
@@ -39,7 +41,14 @@ public class Animator : Component
 
     public static string NameOf(int hash) => names.GetValueOrDefault(hash);
 
-    public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer) => currentState = stateHashName;
+    public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { shortNameHash = currentState };
+
+    public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer) => (currentState, stateStart) = (stateHashName, Time.time);
+}
+
+public struct AnimatorStateInfo
+{
+    public int shortNameHash;
 }
 
 public class SpriteRenderer : Component

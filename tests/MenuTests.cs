@@ -5,6 +5,8 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
+    static void AssertCameraAt(Transform target) => Assert.Equal(new Vector3(target.position.x, target.position.y, -10), Camera.main.transform.position);
+
     [Fact]
     public void NewGameShowsItsPanelAndGlidesToSaveTargetAndCancelGoesBack()
     {
@@ -13,12 +15,12 @@ public class MenuTests : GameTest
         Assert.Equal(0.3f, Camera.main.transform.position.x, 4);
         Scenes.Play(50);
         Assert.True(Menu.SelectNewLoad.activeSelf);
-        Assert.Equal(Menu.SaveTarget.position, Camera.main.transform.position);
+        AssertCameraAt(Menu.SaveTarget);
         Menu.SelectWorldOptions.SetActive(true);
         Menu.cancelNewGame();
         Scenes.Play(50);
         Assert.False(Menu.SelectNewLoad.activeSelf || Menu.SelectWorldOptions.activeSelf);
-        Assert.Equal(Menu.StartTarget.position, Camera.main.transform.position);
+        AssertCameraAt(Menu.StartTarget);
     }
 
     [Fact]
@@ -27,11 +29,11 @@ public class MenuTests : GameTest
         Menu.LoadGame();
         Scenes.Play(50);
         Assert.True(Menu.SelectSavedLoad.activeSelf);
-        Assert.Equal(Menu.SaveTarget.position, Camera.main.transform.position);
+        AssertCameraAt(Menu.SaveTarget);
         Menu.cancelLoadGame();
         Scenes.Play(50);
         Assert.False(Menu.SelectSavedLoad.activeSelf);
-        Assert.Equal(Menu.StartTarget.position, Camera.main.transform.position);
+        AssertCameraAt(Menu.StartTarget);
     }
 
     [Fact]
@@ -39,10 +41,10 @@ public class MenuTests : GameTest
     {
         Menu.MoveToOptions();
         Scenes.Play(50);
-        Assert.Equal(Menu.OptionsTarget.position, Camera.main.transform.position);
+        AssertCameraAt(Menu.OptionsTarget);
         Menu.BackFromOptions();
         Scenes.Play(50);
-        Assert.Equal(Menu.StartTarget.position, Camera.main.transform.position);
+        AssertCameraAt(Menu.StartTarget);
     }
 
     [Fact]

@@ -79,6 +79,7 @@ public class PlayerTests : GameTest
         Assert.Equal("JumpDown", State);
         Scenes.Play(200);
         Assert.Equal("Idle", State);
+        Assert.True(Time.time - Player.GetComponent<Animator>().stateStart > 0.5f);
         foreach ((float mouseX, KeyCode key, bool sprint, string state) in new[] { (1800f, KeyCode.D, false, "Walk"), (1800f, KeyCode.D, true, "Run"), (100f, KeyCode.D, false, "ReverseWalk"),
             (100f, KeyCode.D, true, "ReverseRun"), (100f, KeyCode.A, false, "Walk"), (100f, KeyCode.A, true, "Run"), (1800f, KeyCode.A, false, "ReverseWalk"), (1800f, KeyCode.A, true, "ReverseRun") })
         {
