@@ -261,13 +261,13 @@ public class PlayerScript : MonoBehaviour{
     
     private void BreakBlock()
     {
-        Vector2 playerpos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        worldGen.GetComponent<ProceduralTiles>().DeleteTile(playerpos);
+        Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        worldGen.GetComponent<ProceduralTiles>().DeleteTile(mousePos);
     }
     private void SetTile(int tile)
     {
-        Vector2 playerpos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        worldGen.GetComponent<ProceduralTiles>().SetTile(tile, playerpos);
+        Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        worldGen.GetComponent<ProceduralTiles>().SetTile(tile, mousePos);
     }
     private void PauseMenu()
     {
